@@ -1,11 +1,9 @@
 using System;
 using System.Windows.Forms;
 using WUL.Ctrls;
-using WUL.Drawing;
 using WUL.Forms;
 using WUL.Graphics;
 using WUL.OS;
-using WUL.Reflection.v2;
 #region Analysis disable once RedundantUsingDirective
 using System.Windows;
 #endregion

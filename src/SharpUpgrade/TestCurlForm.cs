@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.Drawing;
+using System.IO;
 using System.Text;
 using System.Windows.Forms;
 using CurlSharp;
@@ -355,11 +357,58 @@ namespace Syromex.SharpUpgrade
         }
 		void buttonUpload_Click(object sender, EventArgs e)
 		{
+			using (CurlEasy easy = new CurlEasy()) {
+                easy.AutoReferer = true;
+                easy.FollowLocation = true;
+                easy.Url = "http://httpbin.org/post";
+                easy.WriteFunction = OnUploadWriteData;
+
+                // A multipart form POST with one file part: the program's own executable. The form
+                // is freed with the handle.
+                CurlMime form = new CurlMime(easy);
+                form.AddFile("file", Application.ExecutablePath);
+                easy.MimePost = form;
+
+                easy.Perform();
+            }
 		}
+
+        int OnUploadWriteData(byte[] buf, int size, int nmemb, object extraData)
+        {
+            Console.WriteLine("OnUpload:" + Encoding.UTF8.GetString(buf));
+            return size * nmemb;
+        }
+
 		void buttonInstall_Click(object sender, EventArgs e)
 		{
-			
+			// Fetches the installer that Download points at into a file beside the exe, then starts it.
+			string url = "http://download.upgrade-service.example/com.example.app/com.example.app.backup_sku-ween_259.exe";
+			string fileName = Path.Combine(Application.StartupPath, Path.GetFileName(url));
+			CurlCode code;
+			using (FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+			using (CurlEasy easy = new CurlEasy()) {
+                easy.AutoReferer = true;
+                easy.FollowLocation = true;
+                easy.Url = url;
+                easy.WriteFunction = OnInstallWriteData;
+                // The file is handed back as extraData to the write callback.
+                easy.WriteData = fs;
+
+                code = easy.Perform();
+            }
+			Console.WriteLine("OnInstall: {0} saved to {1}", code, fileName);
+			if (code == CurlCode.Ok)
+			{
+				Process.Start(fileName);
+				Console.WriteLine("OnInstall: started " + fileName);
+			}
 		}
+
+        int OnInstallWriteData(byte[] buf, int size, int nmemb, object extraData)
+        {
+            ((FileStream)extraData).Write(buf, 0, buf.Length);
+            return size * nmemb;
+        }
 
 	}
 }
