@@ -1,0 +1,75 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Syromex.UpgradeWrap.Helpers;
+using Xunit;
+
+namespace Syromex.SharpUpgrade.Tests
+{
+    public class ForcedUpdateTests
+    {
+        private static object Field(ForcedUpdateForm form, string name)
+        {
+            return typeof(ForcedUpdateForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        }
+
+        [Fact]
+        public void DownloadsClosesTheAppInstallsRelaunchesAndCloses()
+        {
+            using (var env = new InstallServiceFixture())
+            using (var server = new PackageServer())
+            {
+                byte[] a = env.Package("modA", 0), b = env.Package("modB", 0);
+                DisplayParameters parameters = env.Prepare(true,
+                    InstallServiceFixture.Module("modA", server.Add("/modA.sh", a), a),
+                    InstallServiceFixture.Module("modB", server.Add("/modB.sh", b), b));
+
+                ForcedUpdateForm form;
+                Thread thread = InstallServiceFixture.RunForm(() => new ForcedUpdateForm(parameters), out form);
+
+                Assert.True(thread.Join(60000), "the form did not close");
+                Assert.True(env.App.HasExited);
+                Assert.True(InstallServiceFixture.WaitFor(() => env.Traces().Length == 3, 10000));
+                Assert.Equal(new[] { "modA", "modB", "app relaunched" }, env.Traces());
+                Assert.Equal(new[] { "modA", "modB" }, RecordFileHelper.ReadModuleUpdated().Keys);
+            }
+        }
+
+        [Fact]
+        public void AFailedDownloadIsRetriedOnceThenTheInfoPageShows()
+        {
+            using (var env = new InstallServiceFixture())
+            using (var log = new StringWriter())
+            using (var listener = new TextWriterTraceListener(log))
+            {
+                byte[] a = env.Package("modA", 0);
+                DisplayParameters parameters = env.Prepare(true, InstallServiceFixture.Module("modA", "http://127.0.0.1:1/modA.sh", a));
+                Trace.Listeners.Add(listener);
+                try
+                {
+                    ForcedUpdateForm form;
+                    Thread thread = InstallServiceFixture.RunForm(() => new ForcedUpdateForm(parameters), out form);
+                    Func<bool> onInfoPage = () => (bool)form.Invoke(new Func<bool>(() =>
+                        ((WUL.Ctrls.GWizardControl)Field(form, "pageControl")).ActivePage == Field(form, "InforPage")));
+                    Assert.True(InstallServiceFixture.WaitFor(() => form.IsHandleCreated && onInfoPage(), 30000));
+
+                    // Close relaunches the app with -ForcedUpdate.
+                    form.Invoke(new Action(() => typeof(ForcedUpdateForm).GetMethod("btnClose_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty })));
+                    Assert.True(thread.Join(10000));
+                    Assert.True(InstallServiceFixture.WaitFor(() => env.Traces().Length == 1, 10000));
+                    Assert.Equal(new[] { "app -ForcedUpdate" }, env.Traces());
+                    Assert.False(env.App.HasExited);
+                    Trace.Flush();
+                    Assert.Equal(2, Regex.Matches(log.ToString(), "ForcedUpdate.OnDownloadFileComplete").Count);
+                }
+                finally
+                {
+                    Trace.Listeners.Remove(listener);
+                }
+            }
+        }
+    }
+}
