@@ -116,6 +116,18 @@ namespace Syromex.SharpUpgrade.Tests
         }
 
         [Fact]
+        public void OnlineTimeRunsFromTheServerTimeAndDiskSpaceIsKnown()
+        {
+            Assert.False(OnlineDateTime.IsRunning);
+            DateTime server = new DateTime(2020, 5, 1, 12, 0, 0);
+            OnlineDateTime.Start(server);
+            System.Threading.Thread.Sleep(50);
+            Assert.InRange(OnlineDateTime.Now, server.AddMilliseconds(50), server.AddSeconds(5));
+            Assert.Equal(server.Date, OnlineDateTime.Today);
+            Assert.True(OSHelper.GetDiskFreeSpace(Path.GetTempPath()) > 0);
+        }
+
+        [Fact]
         public void TextsFallBackToTheirEnglishDefaults()
         {
             Assert.Equal("Cancel", Languages.INF_Cancel);
