@@ -43,8 +43,12 @@ namespace Syromex.SharpUpgrade.Tests
         {
             using (var env = new InstallServiceFixture())
             using (var log = new StringWriter())
-            using (var listener = new TextWriterTraceListener(log))
             {
+                // Trace lines come from several threads: the listener writes through a
+                // synchronized writer, and the test reads the log under the same lock.
+                TextWriter synced = TextWriter.Synchronized(log);
+                var listener = new TextWriterTraceListener(synced);
+                Func<int> failures = () => { lock (synced) { return Regex.Matches(log.ToString(), "ForcedUpdate.OnDownloadFileComplete").Count; } };
                 byte[] a = env.Package("modA", 0);
                 DisplayParameters parameters = env.Prepare(true, InstallServiceFixture.Module("modA", "http://127.0.0.1:1/modA.sh", a));
                 Trace.Listeners.Add(listener);
@@ -52,9 +56,11 @@ namespace Syromex.SharpUpgrade.Tests
                 {
                     ForcedUpdateForm form;
                     Thread thread = InstallServiceFixture.RunForm(() => new ForcedUpdateForm(parameters), out form);
-                    Func<bool> onInfoPage = () => (bool)form.Invoke(new Func<bool>(() =>
-                        ((WUL.Ctrls.GWizardControl)Field(form, "pageControl")).ActivePage == Field(form, "InforPage")));
-                    Assert.True(InstallServiceFixture.WaitFor(() => form.IsHandleCreated && onInfoPage(), 30000));
+
+                    // The first failure and its one retry, then the info page.
+                    Assert.True(InstallServiceFixture.WaitFor(() => failures() >= 2, 30000), "the failed download was not retried");
+                    Assert.True(InstallServiceFixture.WaitFor(() => (bool)form.Invoke(new Func<bool>(() =>
+                        ((WUL.Ctrls.GWizardControl)Field(form, "pageControl")).ActivePage == Field(form, "InforPage"))), 10000));
 
                     // Close relaunches the app with -ForcedUpdate.
                     form.Invoke(new Action(() => typeof(ForcedUpdateForm).GetMethod("btnClose_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty })));
@@ -62,12 +68,12 @@ namespace Syromex.SharpUpgrade.Tests
                     Assert.True(InstallServiceFixture.WaitFor(() => env.Traces().Length == 1, 10000));
                     Assert.Equal(new[] { "app -ForcedUpdate" }, env.Traces());
                     Assert.False(env.App.HasExited);
-                    Trace.Flush();
-                    Assert.Equal(2, Regex.Matches(log.ToString(), "ForcedUpdate.OnDownloadFileComplete").Count);
+                    Assert.Equal(2, failures());
                 }
                 finally
                 {
                     Trace.Listeners.Remove(listener);
+                    listener.Dispose();
                 }
             }
         }

@@ -26,7 +26,9 @@ namespace Syromex.SharpUpgrade.Tests
         {
             Thread thread = InstallServiceFixture.RunForm(() => new UpdateForm(new Win32Window(IntPtr.Zero), parameters), out form);
             UpdateForm f = form;
-            Assert.True(InstallServiceFixture.WaitFor(() => f.IsHandleCreated, 10000));
+            // The designer's page shows before OnLoad fills the form: wait for its title.
+            Assert.True(InstallServiceFixture.WaitFor(() => f.IsHandleCreated
+                && OnUi(f, () => f.Text == string.Format(Languages.UpdateForm_Notify, parameters.appid)), 30000));
             return thread;
         }
 
