@@ -22,13 +22,14 @@ namespace Syromex.SharpUpgrade.Tests
             return (T)form.Invoke(func);
         }
 
-        private static Thread Run(DisplayParameters parameters, out UpdateForm form)
+        /// <summary>Runs the form and waits until OnLoad has listed the given number of modules.</summary>
+        private static Thread Run(DisplayParameters parameters, int items, out UpdateForm form)
         {
             Thread thread = InstallServiceFixture.RunForm(() => new UpdateForm(new Win32Window(IntPtr.Zero), parameters), out form);
             UpdateForm f = form;
-            // The designer's page shows before OnLoad fills the form: wait for its title.
+            // The designer's page shows before OnLoad fills the list.
             Assert.True(InstallServiceFixture.WaitFor(() => f.IsHandleCreated
-                && OnUi(f, () => f.Text == string.Format(Languages.UpdateForm_Notify, parameters.appid)), 30000));
+                && OnUi(f, () => Field<GFlowLayoutPanel>(f, "listPanel").Controls.OfType<UpdatingInfoListItem>().Count()) == items, 30000));
             return thread;
         }
 
@@ -60,8 +61,7 @@ namespace Syromex.SharpUpgrade.Tests
                 UpdateForm form;
                 Thread thread = Run(env.Prepare(false,
                     InstallServiceFixture.Module("modA", server.Add("/modA.sh", a), a),
-                    InstallServiceFixture.Module("modB", server.Add("/modB.sh", b), b)), out form);
-                Assert.Equal(2, OnUi(form, () => Field<GFlowLayoutPanel>(form, "listPanel").Controls.OfType<UpdatingInfoListItem>().Count()));
+                    InstallServiceFixture.Module("modB", server.Add("/modB.sh", b), b)), 2, out form);
 
                 Install(form);
                 Assert.Equal(Languages.INF_DownCompleted, Answer(form, "btnOK"));
@@ -83,7 +83,7 @@ namespace Syromex.SharpUpgrade.Tests
                 byte[] a = env.Package("modA", 0);
                 string url = server.Add("/modA.sh", env.Package("other", 0));
                 UpdateForm form;
-                Thread thread = Run(env.Prepare(false, InstallServiceFixture.Module("modA", url, a)), out form);
+                Thread thread = Run(env.Prepare(false, InstallServiceFixture.Module("modA", url, a)), 1, out form);
 
                 Install(form);
                 Assert.Equal(Languages.UpdateForm_Md5error, Answer(form, "btnOK"));
@@ -107,10 +107,10 @@ namespace Syromex.SharpUpgrade.Tests
                 DisplayParameters parameters = env.Prepare(false);
                 parameters.bQueryUpgradeError = true;
                 UpdateForm form;
-                Thread thread = Run(parameters, out form);
-                Assert.True(OnUi(form, () => Field<GWizardControl>(form, "pageControl").ActivePage == Field<GWizardPage>(form, "InforPage")
+                Thread thread = Run(parameters, 0, out form);
+                Assert.True(InstallServiceFixture.WaitFor(() => OnUi(form, () => Field<GWizardControl>(form, "pageControl").ActivePage == Field<GWizardPage>(form, "InforPage")
                     && Field<GLabel>(form, "lblInformation").Text == Languages.INF_QueryUpdateFail
-                    && !Field<GButton>(form, "btnInstall").Visible));
+                    && !Field<GButton>(form, "btnInstall").Visible), 30000));
                 OnUi(form, () => { Field<GButton>(form, "btnCancel").PerformClick(); return 0; });
                 Assert.True(thread.Join(10000), "the form did not close");
             }
