@@ -4,7 +4,6 @@ using System.IO;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
-using Syromex.UpgradeWrap.Helpers;
 using Xunit;
 
 namespace Syromex.SharpUpgrade.Tests
@@ -30,11 +29,7 @@ namespace Syromex.SharpUpgrade.Tests
                 ForcedUpdateForm form;
                 Thread thread = InstallServiceFixture.RunForm(() => new ForcedUpdateForm(parameters), out form);
 
-                Assert.True(thread.Join(60000), "the form did not close");
-                Assert.True(env.App.HasExited);
-                Assert.True(InstallServiceFixture.WaitFor(() => env.Traces().Length == 3, 10000));
-                Assert.Equal(new[] { "modA", "modB", "app relaunched" }, env.Traces());
-                Assert.Equal(new[] { "modA", "modB" }, RecordFileHelper.ReadModuleUpdated().Keys);
+                env.AssertModAAndModBInstalledAndAppRelaunched(thread);
             }
         }
 

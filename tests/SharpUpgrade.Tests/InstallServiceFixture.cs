@@ -7,6 +7,7 @@ using System.Security.Cryptography;
 using System.Threading;
 using System.Windows.Forms;
 using Syromex.UpgradeWrap.Helpers;
+using Xunit;
 
 namespace Syromex.SharpUpgrade.Tests
 {
@@ -92,6 +93,19 @@ namespace Syromex.SharpUpgrade.Tests
         public string[] Traces()
         {
             return File.Exists(TracePath) ? File.ReadAllLines(TracePath) : new string[0];
+        }
+
+        /// <summary>
+        /// Asserts a whole update of modA and modB: the form's thread ends, the app was closed,
+        /// both packages ran in order, the app was relaunched and both modules are recorded.
+        /// </summary>
+        public void AssertModAAndModBInstalledAndAppRelaunched(Thread thread)
+        {
+            Assert.True(thread.Join(60000), "the form did not close");
+            Assert.True(App.HasExited);
+            Assert.True(WaitFor(() => Traces().Length == 3, 10000));
+            Assert.Equal(new[] { "modA", "modB", "app relaunched" }, Traces());
+            Assert.Equal(new[] { "modA", "modB" }, RecordFileHelper.ReadModuleUpdated().Keys);
         }
 
         public static void WriteScript(string path, byte[] body)

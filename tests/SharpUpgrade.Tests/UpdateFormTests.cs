@@ -66,11 +66,7 @@ namespace Syromex.SharpUpgrade.Tests
                 Install(form);
                 Assert.Equal(Languages.INF_DownCompleted, Answer(form, "btnOK"));
 
-                Assert.True(thread.Join(60000), "the form did not close");
-                Assert.True(env.App.HasExited);
-                Assert.True(InstallServiceFixture.WaitFor(() => env.Traces().Length == 3, 10000));
-                Assert.Equal(new[] { "modA", "modB", "app relaunched" }, env.Traces());
-                Assert.Equal(new[] { "modA", "modB" }, RecordFileHelper.ReadModuleUpdated().Keys);
+                env.AssertModAAndModBInstalledAndAppRelaunched(thread);
             }
         }
 
