@@ -71,8 +71,8 @@ namespace Syromex.SharpUpgrade
 
         /// <summary>
         /// Runs on the UI thread. On success the order matters: the running application is killed
-        /// before installing, so the files it holds can be replaced. Any exception here is
-        /// swallowed, so a failed install start leaves the form with no completion callback.
+        /// before installing, so the files it holds can be replaced. An exception after a
+        /// successful download is logged and reported as a failed install.
         /// </summary>
         protected virtual void OnSafeDownloadCompleted(object sender, AsyncTaskCompletedEventArgs e)
         {
@@ -115,8 +115,13 @@ namespace Syromex.SharpUpgrade
                     });
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Loger.Loger.Write(ex);
+                if (e.Status == TaskCompletedStatus.Success)
+                {
+                    OnSafeInstallComplete(sender, new CAsyncTaskCompletedEventArgs(null, null, false, TaskCompletedStatus.Failed, 0, ex.Message, ex));
+                }
             }
         }
 
@@ -173,6 +178,10 @@ namespace Syromex.SharpUpgrade
                     catch (Exception)
                     {
                     }
+                    finally
+                    {
+                        item.Dispose();
+                    }
                 }
             }
             catch (Exception ex)
@@ -205,9 +214,9 @@ namespace Syromex.SharpUpgrade
         }
 
         /// <summary>
-        /// Returns true when the close message was posted, or when it was refused but the process
-        /// still has a main window (after a 100 ms pause). In that second case no forced kill
-        /// follows and the caller only waits for exit.
+        /// Returns true when the close message was posted. When it was refused and the process
+        /// still has a main window, it returns whether the process exited within a 100 ms pause,
+        /// so one that is still running is killed by the caller.
         /// </summary>
         private bool TerminateByMessage(Process process)
         {
@@ -219,7 +228,7 @@ namespace Syromex.SharpUpgrade
                     if (handle != IntPtr.Zero)
                     {
                         Thread.Sleep(100);
-                        return true;
+                        return process.HasExited;
                     }
                 }
                 else

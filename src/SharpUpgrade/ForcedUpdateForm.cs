@@ -89,10 +89,7 @@ namespace Syromex.SharpUpgrade
 					}					
 
 					this.pageControl.ActivePage = this.InforPage;
-				}
-				else
-				{
-				 UpgradeGATracker.Instance.TrackEvent("Update_Behaviour", "ToolkitForcedUpdateFailed", e.ErrorText);
+					UpgradeGATracker.Instance.TrackEvent("Update_Behaviour", "ToolkitForcedUpdateFailed", e.ErrorText);
 				}
 			}
 			catch (Exception ex)

@@ -33,6 +33,10 @@ namespace Syromex.SharpUpgrade.Tests
             Assert.False(task.IsCancelled);
             task.EndPreventCancel(false);
             Assert.False(task.IsCancelled);
+            // The dropped cancel is not replayed by a later pair.
+            task.BeginPreventCancel();
+            task.EndPreventCancel(true);
+            Assert.False(task.IsCancelled);
 
             task.BeginPreventCancel();
             task.BeginPreventCancel();

@@ -34,13 +34,15 @@ namespace Syromex.UpgradeWrap.Helpers
             try
             {
                 // Linux GetLogicalDrives may throw exception. Must use GetDrives.
+                // The longest matching drive name wins, so a mount below "/" is found.
                 var drivers = DriveInfo.GetDrives();
+                string matched = string.Empty;
                 foreach (var driver in drivers)
                 {
-                    if (path.StartsWith(driver.Name))
+                    if (path.StartsWith(driver.Name, StringComparison.OrdinalIgnoreCase) && driver.Name.Length > matched.Length)
                     {
                         availableFreeSpace = driver.AvailableFreeSpace;
-                        break;
+                        matched = driver.Name;
                     }
                 }
             }

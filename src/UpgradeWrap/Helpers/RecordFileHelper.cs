@@ -6,6 +6,7 @@ namespace Syromex.UpgradeWrap.Helpers
     using System.Collections.Generic;
     using System.IO;
     using System.Security.AccessControl;
+    using System.Security.Principal;
     using System.Text;
     using System.Windows.Forms;
     using Syromex.SharpUpgrade;
@@ -34,10 +35,8 @@ namespace Syromex.UpgradeWrap.Helpers
                 }
 
                 FileSecurity fSecurity = fInfo.GetAccessControl();
-                // 添加Everyone用户组的访问权限规则 完全控制权限
-                fSecurity.AddAccessRule(new FileSystemAccessRule("Everyone", FileSystemRights.FullControl, AccessControlType.Allow));
-                // 添加Users用户组的访问权限规则 完全控制权限
-                fSecurity.AddAccessRule(new FileSystemAccessRule("Users", FileSystemRights.FullControl, AccessControlType.Allow));
+                // 添加当前用户的访问权限规则 完全控制权限
+                fSecurity.AddAccessRule(new FileSystemAccessRule(WindowsIdentity.GetCurrent().User, FileSystemRights.FullControl, AccessControlType.Allow));
 
                 // 设置访问权限
                 fInfo.SetAccessControl(fSecurity);
@@ -64,12 +63,10 @@ namespace Syromex.UpgradeWrap.Helpers
                 DirectorySecurity dSecurity = dInfo.GetAccessControl(AccessControlSections.All);
                 InheritanceFlags inFlag = InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit; //继承的类型 是文件还是目录
 
-                FileSystemAccessRule ps_userRule = new FileSystemAccessRule("Everyone", FileSystemRights.FullControl, inFlag, PropagationFlags.None, AccessControlType.Allow);
-                FileSystemAccessRule ps_user2Rule = new FileSystemAccessRule("Users", FileSystemRights.FullControl, inFlag, PropagationFlags.None, AccessControlType.Allow);
+                FileSystemAccessRule ps_userRule = new FileSystemAccessRule(WindowsIdentity.GetCurrent().User, FileSystemRights.FullControl, inFlag, PropagationFlags.None, AccessControlType.Allow);
 
                 bool isModified = false;
                 dSecurity.ModifyAccessRule(AccessControlModification.Add, ps_userRule, out isModified);
-                dSecurity.ModifyAccessRule(AccessControlModification.Add, ps_user2Rule, out isModified);
 
                 dInfo.SetAccessControl(dSecurity);
             }
@@ -231,7 +228,7 @@ namespace Syromex.UpgradeWrap.Helpers
                     using (StreamReader reader = new StreamReader(fstream, encoding))
                     {
                         string s = reader.ReadToEnd();
-                        updateModuleId2ver = JsonConvert.DeserializeObject<Dictionary<string, string>>(s);
+                        updateModuleId2ver = JsonConvert.DeserializeObject<Dictionary<string, string>>(s) ?? updateModuleId2ver;
                     }
                 }
             }
@@ -316,7 +313,7 @@ namespace Syromex.UpgradeWrap.Helpers
                     using (StreamReader reader = new StreamReader(fstream, encoding))
                     {
                         string s = reader.ReadToEnd();
-                        moduleId2UpgradeInfo = JsonConvert.DeserializeObject<Dictionary<string, ModuleUpgradeInfo>>(s);
+                        moduleId2UpgradeInfo = JsonConvert.DeserializeObject<Dictionary<string, ModuleUpgradeInfo>>(s) ?? moduleId2UpgradeInfo;
                     }
                 }
             }
@@ -360,7 +357,7 @@ namespace Syromex.UpgradeWrap.Helpers
                     using (StreamReader reader = new StreamReader(fstream, encoding))
                     {
                         string s = reader.ReadToEnd();
-                        parameters = JsonConvert.DeserializeObject<DisplayParameters>(s);
+                        parameters = JsonConvert.DeserializeObject<DisplayParameters>(s) ?? parameters;
                     }
                 }
             }

@@ -72,7 +72,10 @@ namespace Syromex.UpgradeWrap.Tasks
                     if (connectionPoint != null)
                     {
                         connectionPoint.Unadvise(cookie);
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(connectionPoint);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(connectionPoint))
+                        {
+                            System.Runtime.InteropServices.Marshal.ReleaseComObject(connectionPoint);
+                        }
                         connectionPoint = null;
                     }
                 }

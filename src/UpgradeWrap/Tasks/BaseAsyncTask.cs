@@ -197,7 +197,7 @@ namespace Syromex.UpgradeWrap.Tasks
             add
             {
                 // Under the lock, so a handler added while the task is completing is either in the
-                // list when it fires or is called here; it is never missed.
+                // list when it fires or is called here; it is never missed and never run twice.
                 lock (invokeSyncObject)
                 {
                     if (isCompleted == false)
@@ -206,7 +206,6 @@ namespace Syromex.UpgradeWrap.Tasks
                     }
                     else
                     {
-                        completed += value;
                         if (value != null)
                         {
                             // Late subscribers are called asynchronously on a pool thread with the
@@ -322,7 +321,8 @@ namespace Syromex.UpgradeWrap.Tasks
         public void EndPreventCancel(bool reDoPreventedCancel)
         {
             // Only the outermost End may replay a cancel that was held back; pass false to drop
-            // it. Unbalanced calls drive the count below zero.
+            // it. Either way the held-back cancel is then cleared. Unbalanced calls drive the count
+            // below zero.
             preventCancel--;
             if (preventCancel == 0)
             {
@@ -330,6 +330,7 @@ namespace Syromex.UpgradeWrap.Tasks
                 {
                     Cancel();
                 }
+                hasPreventedCancel = false;
             }
         }
 
@@ -533,14 +534,20 @@ namespace Syromex.UpgradeWrap.Tasks
 		{
             try
             {
-                // Exceptions from handlers are only traced. A throwing completed handler stops
-                // FireCompletedCallbacks from running.
+                // Exceptions from handlers are only traced. A throwing completed handler does not
+                // stop FireCompletedCallbacks from running.
                 AsyncTaskCompletedEventHandler handler = this.completed;
                 if (handler != null)
                 {
                     handler(this, e);
                 }
-
+            }
+            catch (Exception ex)
+            {
+                Trace.WriteLine(ex, "BaseAsyncTask.Completed Error");
+            }
+            try
+            {
                 FireCompletedCallbacks();
             }
             catch (Exception ex)
@@ -689,17 +696,19 @@ namespace Syromex.UpgradeWrap.Tasks
         {
             if (completed != null)
             {
+                bool late;
                 lock (invokeSyncObject)
                 {
-                    if (!completedCallbacks.ContainsKey(completed))
+                    late = this.isCompleted;
+                    if (!late && !completedCallbacks.ContainsKey(completed))
                     {
                         completedCallbacks.Add(completed, userState);
                     }
                 }
                
-                // As with the Completed event, a callback added after completion is also called
-                // asynchronously. If completion races with this call, the callback may run twice.
-                if (this.isCompleted)
+                // As with the Completed event, a callback added after completion is called
+                // asynchronously instead, so it runs once even if completion races with this call.
+                if (late)
                 {
                     completed.BeginInvoke(this, new CAsyncTaskCompletedEventArgs(this, userState, Result,
                         this.CompletedStatus,
