@@ -9,7 +9,7 @@ namespace Syromex.UpgradeWrap.Tasks
 	/// </summary>
 	[Serializable]
 	[ComVisible(false)]
-	[Guid("0793A28C-773C-4008-B4C1-B659FD4CD6AA")]
+	[Guid(TasksConst.Guid_CAsyncTaskCompletedEventArgs)]
 	public class CAsyncTaskCompletedEventArgs : AsyncTaskCompletedEventArgs
 	{
 		private IAsyncTask task;
