@@ -29,7 +29,7 @@ namespace Syromex.SharpUpgrade.Loger
         }
         public static void Write(string message, Exception ex)
         {
-            if ((int)(LogerLevel & LogLevel.Error) == (int)LogLevel.Error)
+            if ((LogerLevel & LogLevel.Error) == LogLevel.Error)
             {
 
                 Trace.WriteLine(string.Format("{0} : {1}", message, ex.ToString()));
@@ -37,7 +37,7 @@ namespace Syromex.SharpUpgrade.Loger
         }
         public static void Write(Exception ex)
         {
-            if ((int)(LogerLevel & LogLevel.Error) == (int)LogLevel.Error)
+            if ((LogerLevel & LogLevel.Error) == LogLevel.Error)
             {
                 Trace.WriteLine(ex.ToString());
             }
@@ -51,7 +51,7 @@ namespace Syromex.SharpUpgrade.Loger
         }
         public static bool Contain(LogLevel level)
         {
-            return ((int)(Loger.level & level) != 0);
+            return (Loger.level & level) != LogLevel.None;
         }
         public static LogLevel LogerLevel
         {
