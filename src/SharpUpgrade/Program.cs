@@ -118,12 +118,11 @@ namespace Syromex.SharpUpgrade
 			{
 
 				string startapp = string.Empty;
-				string s = args[0];
 
 				// An argument of five '~'-separated fields carries the app name plus tracking
 				// data; any other shape is taken whole as the app name and tracking is not
 				// initialised.
-				string[] actionInfo = s.Split('~');
+				string[] actionInfo = args[0].Split('~');
 				if (actionInfo.Length == 5)
 				{
 					startapp = actionInfo[0];
@@ -276,8 +275,7 @@ namespace Syromex.SharpUpgrade
 				try
 				{
 					FileInfo fi = new FileInfo(fileName);
-					long len = fi.Length;
-					if (len > fileSize)
+					if (fi.Length > fileSize)
 					{
 						Trace.WriteLine("AutoTruncLogFile");
 						File.Delete(fileName);
@@ -310,12 +308,10 @@ namespace Syromex.SharpUpgrade
 			// shown when no exception object is present.
 			if (err != null)
 			{
-				string msg = err.Message;
 				do
 				{
 					Trace.WriteLine(string.Format("ErrorType:{0}, ErrorMessage:{1}, ErrorStack:{2}", err.GetType().Name, err.Message, err.StackTrace), "Application_ThreadException");
-					Exception ex = err.InnerException;
-					err = ex;
+					err = err.InnerException;
 				} while (err != null);
 			}
 			else
@@ -350,12 +346,10 @@ namespace Syromex.SharpUpgrade
 			Exception err = e.ExceptionObject as Exception;
 			if (err != null)
 			{
-				string msg = err.Message;
 				do
 				{
 					Trace.WriteLine(string.Format("ErrorType:{0}, ErrorMessage:{1}, ErrorStack:{2}", err.GetType().Name, err.Message, err.StackTrace), "CurrentDomain_UnhandledException");
-					Exception ex = err.InnerException;
-					err = ex;
+					err = err.InnerException;
 				} while (err != null);
 			}
 			else
