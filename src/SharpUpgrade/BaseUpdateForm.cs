@@ -82,9 +82,9 @@ namespace Syromex.SharpUpgrade
                 {
                     DataTracker tracker = DataTracker.Instace;
                     const string ACTION = "Update_Behaviour";
-                    const string LABLE = "CheckedUpdate";
+                    const string LABEL = "CheckedUpdate";
 
-                    tracker.DataEvent(ACTION, LABLE, new Dictionary<string, string> {
+                    tracker.DataEvent(ACTION, LABEL, new Dictionary<string, string> {
                         { "result", "Success" },
                         { "reason", "" }
                     });
@@ -107,9 +107,9 @@ namespace Syromex.SharpUpgrade
                     // empty when the task set no error text.
                     DataTracker tracker = DataTracker.Instace;
                     const string ACTION = "Update_Behaviour";
-                    const string LABLE = "CheckedUpdate";
+                    const string LABEL = "CheckedUpdate";
 
-                    tracker.DataEvent(ACTION, LABLE, new Dictionary<string, string> {
+                    tracker.DataEvent(ACTION, LABEL, new Dictionary<string, string> {
                         { "result", "Fail" },
                         { "reason", e.ErrorText }
                     });
@@ -261,22 +261,21 @@ namespace Syromex.SharpUpgrade
             {
                 if (File.Exists(parameters.launchAppPath))
                 {
-                    Process fcgi_process;
-                    ProcessStartInfo fcgi_start = new ProcessStartInfo(parameters.launchAppPath);
-                    fcgi_start.CreateNoWindow = true;
-                    fcgi_start.WindowStyle = ProcessWindowStyle.Normal;
+                    ProcessStartInfo startInfo = new ProcessStartInfo(parameters.launchAppPath);
+                    startInfo.CreateNoWindow = true;
+                    startInfo.WindowStyle = ProcessWindowStyle.Normal;
                     if (string.IsNullOrEmpty(newArguments))
                     {
-                        fcgi_start.Arguments = parameters.launchArguments;
+                        startInfo.Arguments = parameters.launchArguments;
                     }
                     else
                     {
-                        fcgi_start.Arguments = newArguments;
+                        startInfo.Arguments = newArguments;
                     }
-                    fcgi_process = System.Diagnostics.Process.Start(fcgi_start);
+                    Process appProcess = Process.Start(startInfo);
                     // MainWindowHandle is read straight after Start, before the new process has
                     // created a window, so it may be zero.
-                    OSHelper.SetForegroundWindow(fcgi_process.MainWindowHandle);
+                    OSHelper.SetForegroundWindow(appProcess.MainWindowHandle);
                 }
                 else
                 {
