@@ -92,7 +92,7 @@ namespace Syromex.SharpUpgrade
 					UpgradeGATracker.Instance.TrackEvent("Update_Behaviour", "ToolkitForcedUpdateFailed", e.ErrorText);
 				}
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
 			}
 		}

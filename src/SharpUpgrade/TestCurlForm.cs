@@ -168,9 +168,8 @@ namespace Syromex.SharpUpgrade
             switch (infoType)
             {
                 case CurlInfoType.Text:
-                    // With an empty array, TrimEnd strips trailing white space, such as a trailing
-                    // newline.
-                    Console.WriteLine("== Info: {" + message.TrimEnd(new char[0]) + "}");
+                    // TrimEnd strips trailing white space, such as a trailing newline.
+                    Console.WriteLine("== Info: {" + message.TrimEnd() + "}");
                     break;
 
                 case CurlInfoType.HeaderOut:
@@ -242,9 +241,8 @@ namespace Syromex.SharpUpgrade
                 { // Set POST data directly.
                     // Length counts chars, which equals the byte count only because the data is
                     // ASCII. Here it is 32.
-                    int sendLen = sendData.Length;
                     easy.PostFields = sendData;
-                    easy.PostFieldSize = sendLen;
+                    easy.PostFieldSize = sendData.Length;
                 }
                 
                 // Set the HTTP method.
@@ -267,7 +265,7 @@ namespace Syromex.SharpUpgrade
                 easy.FollowLocation = true;
                 easy.Url = "https://httpbin.org/get";
                 easy.WriteFunction = OnGetsWriteData;
-                // Returning 0 (CurlCode.Ok) leaves the SSL context as curl built it.
+                // Returning CurlCode.Ok leaves the SSL context as curl built it.
                 easy.SslContextFunction = OnSslContext;
                 // This relative path is resolved against the process working directory, and the
                 // bundle must be there for the server certificate to verify.
@@ -279,7 +277,7 @@ namespace Syromex.SharpUpgrade
         
         public static CurlCode OnSslContext(CurlSslContext ctx, object extraData)
         {
-            return 0;
+            return CurlCode.Ok;
         }
 
         int OnGetsWriteData(byte[] buf, int size, int nmemb, object extraData)
@@ -301,9 +299,8 @@ namespace Syromex.SharpUpgrade
                 string sendData = "parm1=12345&parm2=Hello+world%21";
                 
                 { // Set POST data directly.
-                    int sendLen = sendData.Length;
                     easy.PostFields = sendData;
-                    easy.PostFieldSize = sendLen;
+                    easy.PostFieldSize = sendData.Length;
                 }
                 
                 // Set the HTTP method.
