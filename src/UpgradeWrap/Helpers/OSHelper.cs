@@ -35,14 +35,14 @@ namespace Syromex.UpgradeWrap.Helpers
             {
                 // Linux GetLogicalDrives may throw exception. Must use GetDrives.
                 // The longest matching drive name wins, so a mount below "/" is found.
-                var drivers = DriveInfo.GetDrives();
+                var drives = DriveInfo.GetDrives();
                 string matched = string.Empty;
-                foreach (var driver in drivers)
+                foreach (var drive in drives)
                 {
-                    if (path.StartsWith(driver.Name, StringComparison.OrdinalIgnoreCase) && driver.Name.Length > matched.Length)
+                    if (path.StartsWith(drive.Name, StringComparison.OrdinalIgnoreCase) && drive.Name.Length > matched.Length)
                     {
-                        availableFreeSpace = driver.AvailableFreeSpace;
-                        matched = driver.Name;
+                        availableFreeSpace = drive.AvailableFreeSpace;
+                        matched = drive.Name;
                     }
                 }
             }
