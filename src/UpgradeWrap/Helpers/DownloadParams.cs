@@ -29,9 +29,7 @@ namespace Syromex.UpgradeWrap.Helpers
           {"path", Path}
       };
 
-            string str = JsonConvert.SerializeObject(paramDic);
-
-            return str;
+            return JsonConvert.SerializeObject(paramDic);
         }
 
         /// <summary>

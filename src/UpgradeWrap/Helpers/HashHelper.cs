@@ -77,7 +77,7 @@ namespace Syromex.UpgradeWrap.Helpers
             // for writing.
             using (var fs = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
-                return ByteArrayHelper.ToHexString(ComputeMD5((Stream)fs));
+                return ByteArrayHelper.ToHexString(ComputeMD5(fs));
             }
         }
     }

@@ -68,9 +68,7 @@ namespace Syromex.UpgradeWrap.Helpers
           {"wsid", wsid}
       };
 
-            string str = JsonConvert.SerializeObject(paramDic);
-
-            return str;
+            return JsonConvert.SerializeObject(paramDic);
         }
 
         /// <summary>

@@ -80,9 +80,7 @@ namespace Syromex.UpgradeWrap.Helpers
           {"upgrade_sku", upgrade_sku}
       };
 
-            string str = JsonConvert.SerializeObject(paramDic);
-
-            return str;
+            return JsonConvert.SerializeObject(paramDic);
         }
     }
 }
