@@ -63,10 +63,10 @@ namespace Syromex.UpgradeWrap.Helpers
                 DirectorySecurity dSecurity = dInfo.GetAccessControl(AccessControlSections.All);
                 InheritanceFlags inFlag = InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit; //继承的类型 是文件还是目录
 
-                FileSystemAccessRule ps_userRule = new FileSystemAccessRule(WindowsIdentity.GetCurrent().User, FileSystemRights.FullControl, inFlag, PropagationFlags.None, AccessControlType.Allow);
+                FileSystemAccessRule currentUserRule = new FileSystemAccessRule(WindowsIdentity.GetCurrent().User, FileSystemRights.FullControl, inFlag, PropagationFlags.None, AccessControlType.Allow);
 
                 bool isModified = false;
-                dSecurity.ModifyAccessRule(AccessControlModification.Add, ps_userRule, out isModified);
+                dSecurity.ModifyAccessRule(AccessControlModification.Add, currentUserRule, out isModified);
 
                 dInfo.SetAccessControl(dSecurity);
             }
@@ -333,9 +333,9 @@ namespace Syromex.UpgradeWrap.Helpers
             {
                 fs.Seek(0, SeekOrigin.Begin);
                 string jsonWebResponse = JsonConvert.SerializeObject(moduleId2UpgradeInfo, Formatting.Indented);
-                using (StreamWriter sR = new StreamWriter(fs, encoding))
+                using (StreamWriter writer = new StreamWriter(fs, encoding))
                 {
-                    sR.Write(jsonWebResponse);
+                    writer.Write(jsonWebResponse);
                 }
             }
             AddSecurityControll2File(filePath);

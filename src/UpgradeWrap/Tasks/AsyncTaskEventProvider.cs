@@ -19,7 +19,7 @@ namespace Syromex.UpgradeWrap.Tasks
 
         public AsyncTaskEventProvider(IConnectionPointContainer container)
         {
-            UpgradeWrap.Helpers.InProcComObjectHelper.HandleQueryInterface(this, typeof(IAsyncTaskHandlers));
+            InProcComObjectHelper.HandleQueryInterface(this, typeof(IAsyncTaskHandlers));
 
             connectionPointContainer = container;
             Guid connectionPointGuid = typeof(IAsyncTaskHandlers).GUID;
