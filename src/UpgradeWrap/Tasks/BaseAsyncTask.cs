@@ -169,27 +169,27 @@ namespace Syromex.UpgradeWrap.Tasks
             {
                 // Lock-free add: retried with CompareExchange until no other thread has changed
                 // the delegate in between.
-                IProgressChangedEventHandler tmp = this.progressChanged;
-                IProgressChangedEventHandler b;
+                IProgressChangedEventHandler current = this.progressChanged;
+                IProgressChangedEventHandler expected;
                 do
                 {
-                    b = tmp;
-                    IProgressChangedEventHandler value2 = (IProgressChangedEventHandler)Delegate.Combine(b, value);
-                    tmp = Interlocked.CompareExchange<IProgressChangedEventHandler>(ref this.progressChanged, value2, b);
+                    expected = current;
+                    IProgressChangedEventHandler combined = (IProgressChangedEventHandler)Delegate.Combine(expected, value);
+                    current = Interlocked.CompareExchange(ref this.progressChanged, combined, expected);
                 }
-                while (tmp != b);
+                while (current != expected);
             }
             remove
             {
-                IProgressChangedEventHandler tmp = this.progressChanged;
-                IProgressChangedEventHandler b;
+                IProgressChangedEventHandler current = this.progressChanged;
+                IProgressChangedEventHandler expected;
                 do
                 {
-                    b = tmp;
-                    IProgressChangedEventHandler value2 = (IProgressChangedEventHandler)Delegate.Remove(b, value);
-                    tmp = Interlocked.CompareExchange<IProgressChangedEventHandler>(ref this.progressChanged, value2, b);
+                    expected = current;
+                    IProgressChangedEventHandler reduced = (IProgressChangedEventHandler)Delegate.Remove(expected, value);
+                    current = Interlocked.CompareExchange(ref this.progressChanged, reduced, expected);
                 }
-                while (tmp != b);
+                while (current != expected);
             }
         }
         public event AsyncTaskCompletedEventHandler Completed
@@ -228,27 +228,27 @@ namespace Syromex.UpgradeWrap.Tasks
         {
             add
             {                
-                EventHandler tmp = this.stateChanged;
-                EventHandler b;
+                EventHandler current = this.stateChanged;
+                EventHandler expected;
                 do
                 {
-                    b = tmp;
-                    EventHandler value2 = (EventHandler)Delegate.Combine(b, value);
-                    tmp = Interlocked.CompareExchange<EventHandler>(ref this.stateChanged, value2, b);
+                    expected = current;
+                    EventHandler combined = (EventHandler)Delegate.Combine(expected, value);
+                    current = Interlocked.CompareExchange(ref this.stateChanged, combined, expected);
                 }
-                while (tmp != b);
+                while (current != expected);
             }
             remove
             {
-                EventHandler tmp = this.stateChanged;
-                EventHandler b;
+                EventHandler current = this.stateChanged;
+                EventHandler expected;
                 do
                 {
-                    b = tmp;
-                    EventHandler value2 = (EventHandler)Delegate.Remove(b, value);
-                    tmp = Interlocked.CompareExchange<EventHandler>(ref this.stateChanged, value2, b);
+                    expected = current;
+                    EventHandler reduced = (EventHandler)Delegate.Remove(expected, value);
+                    current = Interlocked.CompareExchange(ref this.stateChanged, reduced, expected);
                 }
-                while (tmp != b);
+                while (current != expected);
             }
         }
         
